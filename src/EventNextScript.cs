@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EventNextScript : MonoBehaviour
+{
+    void Start()
+    {
+        GameObject.Find("Manager").GetComponent<EventManager>().AdvanceEvent();
+    }
+}
