@@ -26,7 +26,7 @@ public class Client : MonoBehaviour {
     public delegate void Receiver(IDictionary response);
 
     private static Client instance = null;
-    private static string apiUrl = "https://api-server.example/museum/public/";
+    private static string apiUrl = System.Environment.GetEnvironmentVariable("API_URL") ?? "https://api-server.example/museum/public/";
     private static string loginPath = "login/handshake";
     private static string createAccountPath = "account/create";
     private static string getUserInfoPath = "account/getUserInfo";

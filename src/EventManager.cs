@@ -1206,7 +1206,7 @@ public class EventManager : MonoBehaviour {
 
 	}
 
-	public void UnLockAchievement(string no ,string prm){
+	public void UnLockAchievement(string no ,string prm = ""){
 		GameObject.Find("GameData").GetComponent<AchievementManager>().UnLockAchievement(no);
 		// 2016/01/21下層変更で、実績解除だけ先に投げる
 		if(prm.Contains("next")){

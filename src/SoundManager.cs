@@ -107,7 +107,7 @@ public class SoundManager : MonoBehaviour {
 		roomAudioSource.Stop ();
 	}
 	
-	public void PlaySE(string seName, float vol)
+	public void PlaySE(string seName, float vol = 1.0f)
 	{
 		// The volume is set before the name check, so an unknown name still changes it.
 		seAudioSource.volume = vol;

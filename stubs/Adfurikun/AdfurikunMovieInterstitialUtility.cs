@@ -1,0 +1,15 @@
+// Stand-in for the Adfurikun movie interstitial plug-in component: logs the request (src has no handler for it).
+using UnityEngine;
+
+public class AdfurikunMovieInterstitialUtility : MonoBehaviour
+{
+    public static int Played;
+
+    static AdfurikunMovieInterstitialUtility() { Engine.Resetting += () => Played = 0; }
+
+    public void playMovieInterstitial()
+    {
+        Played++;
+        Debug.Log("[Adfurikun] playMovieInterstitial");
+    }
+}

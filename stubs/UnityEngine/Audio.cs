@@ -1,0 +1,36 @@
+// Stand-in for Unity's AudioSource: playback state only, no sound.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f;
+        public bool loop, playOnAwake;
+        float started;
+        bool playing;
+
+        // Clip names of every Play / PlayOneShot since the last Engine.Reset (for hosts and tests).
+        public static readonly List<string> Played = new List<string>();
+        static AudioSource() { Engine.Resetting += Played.Clear; }
+
+        void OnEnable() { if (playOnAwake) Play(); }
+
+        public bool isPlaying => playing && clip != null && (loop || Time.time - started < clip.length);
+
+        public void Play()
+        {
+            playing = clip != null;
+            started = Time.time;
+            if (clip != null) Played.Add(clip.name);
+        }
+
+        public void Stop() => playing = false;
+
+        public void PlayOneShot(AudioClip c, float volumeScale = 1f)
+        {
+            if (c != null) Played.Add(c.name);
+        }
+    }
+}
