@@ -1,10 +1,8 @@
-// Stand-in for UniRx's ObservableWWW: a real HTTP POST whose answer arrives on the frame loop.
+// Stand-in for UniRx's ObservableWWW: a real HTTP POST (sent at subscribe, so the frame loop waits for it) answered on the next frame.
 using System;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Reactive.Disposables;
-using System.Threading;
-using System.Threading.Tasks;
 using UnityEngine;
 using Rx = System.Reactive.Linq.Observable;
 
@@ -12,31 +10,27 @@ namespace UniRx
 {
     public static class ObservableWWW
     {
-        static readonly HttpClient http = new HttpClient();
+        static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
         public static IObservable<string> Post(string url, WWWForm content) =>
             Rx.Create<string>(o =>
             {
-                var cts = new CancellationTokenSource();
                 int gen = FrameScheduler.Generation;
-                byte[] body = content.data;
-                Task.Run(async () =>
+                bool disposed = false;
+                try
                 {
-                    try
-                    {
-                        var req = new ByteArrayContent(body);
-                        req.Headers.ContentType = new MediaTypeHeaderValue("application/x-www-form-urlencoded");
-                        using var res = await http.PostAsync(url, req, cts.Token);
-                        string text = await res.Content.ReadAsStringAsync();
-                        if (!res.IsSuccessStatusCode) throw new Exception((int)res.StatusCode + " " + res.ReasonPhrase + " " + text);
-                        FrameScheduler.Post(gen, () => { o.OnNext(text); o.OnCompleted(); });
-                    }
-                    catch (Exception e)
-                    {
-                        if (!cts.IsCancellationRequested) FrameScheduler.Post(gen, () => o.OnError(e));
-                    }
-                });
-                return Disposable.Create(cts.Cancel);
+                    var req = new HttpRequestMessage(HttpMethod.Post, url) { Content = new ByteArrayContent(content.data) };
+                    req.Content.Headers.ContentType = new MediaTypeHeaderValue("application/x-www-form-urlencoded");
+                    using var res = http.Send(req);
+                    string text = res.Content.ReadAsStringAsync().Result;
+                    if (!res.IsSuccessStatusCode) throw new Exception((int)res.StatusCode + " " + res.ReasonPhrase + " " + text);
+                    FrameScheduler.Post(gen, () => { if (!disposed) { o.OnNext(text); o.OnCompleted(); } });
+                }
+                catch (Exception e)
+                {
+                    FrameScheduler.Post(gen, () => { if (!disposed) o.OnError(e); });
+                }
+                return Disposable.Create(() => disposed = true);
             });
     }
 }

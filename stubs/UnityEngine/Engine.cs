@@ -63,7 +63,9 @@ namespace UnityEngine
                     }
                 Phase(all, "FixedUpdate");
                 Phase(all, "Update");
-                try { Ticked?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
+                if (Ticked != null)
+                    foreach (Action a in Ticked.GetInvocationList())
+                        try { a(); } catch (Exception e) { Debug.LogException(e); }
                 foreach (var mb in all.OfType<MonoBehaviour>())
                     foreach (var co in mb.routines.ToArray())
                         if (co.Ready && mb.go.activeInHierarchy && !Object.Dead(mb)) co.Advance();
@@ -204,7 +206,7 @@ namespace UnityEngine
     // Kept in persistentDataPath/PlayerPrefs.json, written on every Set and on Save.
     public static class PlayerPrefs
     {
-        public class Store
+        internal class Store
         {
             public Dictionary<string, string> s { get; set; } = new Dictionary<string, string>();
             public Dictionary<string, int> i { get; set; } = new Dictionary<string, int>();

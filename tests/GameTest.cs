@@ -1,0 +1,92 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test boots a fresh engine with its own save folder and drives it with the host's commands.
+public abstract class GameTest
+{
+    protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+    protected readonly StringWriter output = new StringWriter();
+    protected readonly Commands commands;
+
+    static GameTest()
+    {
+        ApiServer.Start();
+    }
+
+    protected GameTest()
+    {
+        commands = new Commands(output);
+        Commands.Boot(dataPath);
+    }
+
+    // Runs host command lines and returns what they printed.
+    protected string Run(params string[] lines)
+    {
+        output.GetStringBuilder().Clear();
+        foreach (string line in lines) commands.Run(line);
+        return output.ToString();
+    }
+
+    // A new start of the game on the same save folder.
+    protected void Restart()
+    {
+        Commands.Boot(dataPath);
+    }
+
+    // Boots to the title and continues into the saved scene.
+    protected void Continue(string scene)
+    {
+        Run("wait 1");
+        GameData.Instance.SceneString = scene;
+        Restart();
+        Run("wait 3", "tap UICanvas/TitlePrefab/Start", "wait 3");
+    }
+
+    protected static string Show(string path)
+    {
+        return Commands.Show(GameObject.Find(path));
+    }
+}
+
+// The game server stand-in, started once for the test run; API_URL points the game at it.
+public static class ApiServer
+{
+    private static Process process;
+    public static readonly int Port = FreePort();
+
+    public static void Start()
+    {
+        Environment.SetEnvironmentVariable("API_URL", "http://127.0.0.1:" + Port + "/");
+        process = Process.Start(new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "ApiServer.dll") + " " + Port) { RedirectStandardOutput = true });
+        process.OutputDataReceived += (sender, e) => { };
+        process.BeginOutputReadLine();
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => Stop();
+        for (int i = 0; i < 100; i++)
+        {
+            try { new TcpClient("127.0.0.1", Port).Dispose(); return; } catch (SocketException) { Thread.Sleep(100); }
+        }
+    }
+
+    public static void Stop()
+    {
+        if (process.HasExited) return;
+        process.Kill();
+        process.WaitForExit();
+    }
+
+    private static int FreePort()
+    {
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+}
