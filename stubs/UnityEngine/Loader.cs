@@ -246,12 +246,12 @@ namespace UnityEngine
 
         static bool Serialized(FieldInfo f)
         {
-            if (f.IsStatic || f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0 || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) return false;
+            if (f.IsStatic || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) return false;
             var t = f.FieldType;
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface) return false;
             if (t.IsGenericType && t.GetGenericTypeDefinition() != typeof(List<>)) return false;
             return t.IsValueType || t == typeof(string) || t == typeof(object) || t.IsArray || t.IsGenericType
-                || typeof(Object).IsAssignableFrom(t) || (t.Attributes & TypeAttributes.Serializable) != 0 || typeof(UnityEventBase).IsAssignableFrom(t);
+                || typeof(Object).IsAssignableFrom(t) || t.IsDefined(typeof(SerializableAttribute), false) || typeof(UnityEventBase).IsAssignableFrom(t);
         }
 
         static object Copy(object v, Dictionary<object, object> map, int depth)
