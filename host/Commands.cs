@@ -72,6 +72,14 @@ public class Commands
     private static GameObject Find(string path)
     {
         GameObject obj = GameObject.Find(path);
+        int hash = path.LastIndexOf('#'), slash = path.LastIndexOf('/');
+        if (hash > slash && slash > 0 && int.TryParse(path.Substring(hash + 1), out int n))
+        {
+            // "PARENT/NAME#n": the n-th (from 1) active child named NAME.
+            Transform parent = GameObject.Find(path.Substring(0, slash))?.transform;
+            string name = path.Substring(slash + 1, hash - slash - 1);
+            obj = parent?.Cast<Transform>().Where(t => t.name == name && t.gameObject.activeSelf).Skip(n - 1).FirstOrDefault()?.gameObject;
+        }
         if (obj == null) throw new CommandException("no active object at " + path);
         return obj;
     }
@@ -154,6 +162,10 @@ public class Commands
         {
             Show(root.transform, 0, text);
         }
+        // What OnGUI and OnDrawGizmos drew since the last show.
+        foreach (string drawn in GUI.Drawn.Concat(Gizmos.Drawn).Distinct()) text.Append("drawn: " + drawn.Replace("\n", "\\n") + "\n");
+        GUI.Drawn.Clear();
+        Gizmos.Drawn.Clear();
         return text.ToString();
     }
 

@@ -71,6 +71,8 @@ namespace UnityEngine
                         if (co.Ready && mb.go.activeInHierarchy && !Object.Dead(mb)) co.Advance();
                 foreach (var mb in all.OfType<MonoBehaviour>()) mb.routines.RemoveAll(co => co.done);
                 Phase(all, "LateUpdate");
+                Phase(all, "OnDrawGizmos");
+                Phase(all, "OnGUI");
                 EndOfFrame();
             }
             finally { inStep = false; }
