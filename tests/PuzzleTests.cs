@@ -180,4 +180,85 @@ public class PuzzleTests : GameTest
         Assert.Contains("Red", Show(Box + "Text2"));
         Assert.Contains("<dogroom_closet_04>", Show(Box + "Button2"));
     }
+
+    private void OpenFrame(bool big)
+    {
+        Continue("SCENE_EXHIBITION_II");
+        if (big) GameData.Instance.SetEventFlg("FLG_EXHIBITION_II_SET_BIG_FRAME");
+        GameData.Instance.SetPictureDic("2", big ? "item_picture_playroom" : "");
+        Run("tap PanoramaView/TouchExhibitionII/EVENT_EXHIBITION_II_FRAME", "wait 1");
+    }
+
+    private string Ask(string frame, string pop, string answer)
+    {
+        Run("tap EventCanvas/" + frame);
+        string text = Show("UICanvas/" + pop);
+        Run("tap UICanvas/" + pop + "/" + answer);
+        return text;
+    }
+
+    [Fact]
+    public void OneFrameHangsReplacesAndTakesDownPicturesThenComesDownWithTheBar()
+    {
+        OpenFrame(false);
+        const string frame = "PREFAB_ONE_FRAME/FRAME", set = "PREFAB_SET_PICTURE_POPUP";
+        Hold("item_picture_portrait");
+        Assert.Contains("\"肖像画を飾りますか？\"", Ask(frame, set, "Yes"));
+        Assert.Contains("<exhibition_two_frame_06>", Show("EventCanvas/" + frame));
+        Assert.False(GameData.Instance.GetHasItem("item_picture_portrait"));
+        Hold("item_picture_dogroom");
+        Assert.Contains("肖像画を外して\\nイヌの絵を飾りますか？", Ask(frame, set, "Yes"));
+        Assert.True(GameData.Instance.GetHasItem("item_picture_portrait"));
+        Assert.Equal("item_picture_dogroom", GameData.Instance.GetPictureDic()["1"]);
+        Assert.Contains("イヌの絵を\\n外しますか？", Ask(frame, "PREFAB_REMOVE_PICTURE_POPUP", "Yes"));
+        Assert.True(GameData.Instance.GetHasItem("item_picture_dogroom"));
+        Assert.Contains("Picture1 [Image off]", Show("EventCanvas/" + frame));
+        Run("tap EventCanvas/" + frame);
+        Assert.Contains("An empty frame.", Show("EventCanvas/Msg"));
+        Hold("item_bar");
+        Assert.Contains("額縁を外しますか？", Ask(frame, "PREFAB_REMOVE_FRAME_POPUP", "Yes"));
+        Run("wait 1");
+        Assert.True(Flag("FLG_EXHIBITION_II_GET_ONE_FRAME"));
+        Assert.Null(GameObject.Find("EventCanvas/PREFAB_ONE_FRAME"));
+    }
+
+    [Fact]
+    public void BigFrameAsksForTheMarkedSlotAndTheBarReturnsEveryPicture()
+    {
+        OpenFrame(true);
+        Assert.Contains("<exhibition_two_frame_07>", Show("EventCanvas/PREFAB_BIG_FRAME/FRAME/Picture2"));
+        Hold("item_picture_crucifixion");
+        string ask = Ask("PREFAB_BIG_FRAME/FRAME/Picture3", "PREFAB_SET_PICTURE_POPUP", "Yes");
+        Assert.Contains("<symbol_triangle>", ask);
+        Assert.Contains("\\n          に\\n磔(はりつけ)の絵を飾りますか？", ask);
+        Assert.Equal("item_picture_crucifixion", GameData.Instance.GetPictureDic()["3"]);
+        Run("tap EventCanvas/PREFAB_BIG_FRAME/FRAME/Picture4");
+        Assert.Contains("A big frame with four marks.", Show("EventCanvas/Msg"));
+        Hold("item_bar");
+        Ask("PREFAB_BIG_FRAME/FRAME/Picture1", "PREFAB_REMOVE_FRAME_POPUP", "Yes");
+        Run("wait 1");
+        Assert.True(GameData.Instance.GetHasItem("item_picture_crucifixion") && GameData.Instance.GetHasItem("item_picture_playroom"));
+        Assert.Equal("", GameData.Instance.GetPictureDic()["2"] + GameData.Instance.GetPictureDic()["3"]);
+        Assert.False(Flag("FLG_EXHIBITION_II_SET_BIG_FRAME"));
+        Assert.True(Flag("FLG_EXHIBITION_II_GET_ONE_FRAME"));
+        Assert.True(GameData.Instance.GetHasItem("item_big_frame"));
+        Assert.Null(GameObject.Find("EventCanvas/PREFAB_BIG_FRAME"));
+    }
+
+    [Fact]
+    public void GlassCaseShowsItsTextAndOpensWhenDraggedLeftFarEnough()
+    {
+        Continue("SCENE_EXHIBITION_II");
+        Run("tap PanoramaView/TouchExhibitionII/EVENT_EXHIBITION_II_GLASS_CASE", "wait 1", "tap-at 540 960");
+        Assert.Contains("The glass slides a little.", Show("EventCanvas/Msg"));
+        Run("drag " + Glass + " 100 0");
+        Assert.Equal(0, At(Glass).x);
+        Run("drag " + Glass + " -300 0");
+        Assert.InRange(At(Glass).x, -301, -299);
+        Assert.False(Flag("FLG_EXHIBITION_II_OPEN_GLASS_CASE"));
+        Run("drag " + Glass + " -300 0", "wait 1");
+        Assert.True(Flag("FLG_EXHIBITION_II_OPEN_GLASS_CASE"));
+        Assert.True(GameData.Instance.GetHasItem("item_big_frame"));
+        Assert.Null(GameObject.Find("EventCanvas/PREFAB_GLASS_CASE"));
+    }
 }
