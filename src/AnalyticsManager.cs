@@ -13,7 +13,7 @@ public class AnalyticsManager : MonoBehaviour
 	/// <summary>
 	/// 各種初期設定
 	/// </summary>
-	private void Awake() 
+	private void Start() 
 	{
 		// Needs a GoogleAnalyticsV4 on the same object. If it is absent, or a call comes before
 		// Start, the guarded Send methods return without logging.

@@ -31,7 +31,7 @@ public class InSphareManager : MonoBehaviour
     private Dictionary<int, GameObject> prefabDic = new Dictionary<int, GameObject>();
 
     // Use this for initialization
-    void Awake()
+    void Start()
     {
         prefabDic.Add(1, prefab1);
         prefabDic.Add(2, prefab2);
