@@ -1,4 +1,5 @@
-// Stand-in for UniRx's main-thread scheduler: game-time (Time.time) actions run in Engine.Ticked.
+// Stand-in for UniRx's main-thread scheduler: game-time (Time.time) actions run in Engine.Ticked; like UniRx's,
+// they belong to the "MainThreadDispatcher" object, and destroying it cancels them.
 using System;
 using System.Collections.Generic;
 using System.Reactive.Concurrency;
@@ -23,11 +24,24 @@ namespace UniRx
 
         public DateTimeOffset Now => DateTimeOffset.UnixEpoch.AddSeconds(Time.time);
 
+        static GameObject dispatcher;
+
         static IDisposable Add(double due, Action run)
         {
+            if (dispatcher == null)
+            {
+                dispatcher = new GameObject("MainThreadDispatcher");
+                UnityEngine.Object.DontDestroyOnLoad(dispatcher);
+                dispatcher.AddComponent<MainThreadDispatcher>();
+            }
             var it = new Item { Due = due, Run = run };
             lock (items) { it.Seq = seq++; items.Add(it); }
             return Disposable.Create(() => it.Cancelled = true);
+        }
+
+        internal static void CancelAll()
+        {
+            lock (items) { items.ForEach(i => i.Cancelled = true); items.Clear(); }
         }
 
         // Runs on the next frame unless the engine was reset since gen was read (answers from other threads).
@@ -72,5 +86,10 @@ namespace UniRx
             var cancel = Add(Time.time + Math.Max(0, dueTime.TotalSeconds), () => inner.Disposable = action(this, state));
             return new CompositeDisposable(cancel, inner);
         }
+    }
+
+    internal sealed class MainThreadDispatcher : MonoBehaviour
+    {
+        void OnDestroy() => FrameScheduler.CancelAll();
     }
 }
