@@ -28,7 +28,7 @@ namespace UnityEngine.Events
                 if (m == null) continue;
                 var ps = m.GetParameters();
                 object[] a = ps.Length == 0 ? null : new[] { Convert.ChangeType(arg ?? (eventArgs.Length > 0 ? eventArgs[0] : null), ps[0].ParameterType) };
-                m.Invoke(mb, a);
+                try { m.Invoke(mb, a); } catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
                 return;
             }
             Debug.LogError("No method " + method + " on " + target.name);
