@@ -3,6 +3,9 @@ using UnityEngine;
 
 public class AdfurikunMovieInterstitialUtility : MonoBehaviour
 {
+    // The plug-in keeps its object across scenes.
+    void Awake() => DontDestroyOnLoad(gameObject);
+
     public static int Played;
 
     static AdfurikunMovieInterstitialUtility() { Engine.Resetting += () => Played = 0; }

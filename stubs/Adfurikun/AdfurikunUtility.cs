@@ -3,6 +3,9 @@ using UnityEngine;
 
 public class AdfurikunUtility : MonoBehaviour
 {
+    // The plug-in keeps its object across scenes.
+    void Awake() => DontDestroyOnLoad(gameObject);
+
     public bool bannerShown;
 
     public void showBannerAd(int index)

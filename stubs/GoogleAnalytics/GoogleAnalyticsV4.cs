@@ -5,6 +5,9 @@ using UnityEngine;
 
 public class GoogleAnalyticsV4 : MonoBehaviour
 {
+    // The plug-in keeps its object across scenes.
+    void Awake() => DontDestroyOnLoad(gameObject);
+
     // Every hit sent, e.g. "event Hint/Release/No:4/1" or "screen SCENE_OP"; for tests and the host.
     public static readonly List<string> Hits = new List<string>();
 
