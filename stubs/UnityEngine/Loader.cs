@@ -120,7 +120,6 @@ namespace UnityEngine
             if (t == typeof(object)) return Plain(v);
             if (t == typeof(Vector2)) { var f = Floats(v); return new Vector2(f[0], f[1]); }
             if (t == typeof(Vector3)) { var f = Floats(v); return new Vector3(f[0], f[1], At(f, 2, 0)); }
-            if (t == typeof(Vector4)) { var f = Floats(v); return new Vector4(f[0], f[1], At(f, 2, 0), At(f, 3, 0)); }
             if (t == typeof(Color)) { var f = Floats(v); return new Color(f[0], f[1], f[2], At(f, 3, 1)); }
             if (t == typeof(Quaternion)) { var f = Floats(v); return Quaternion.Euler(f[0], f[1], At(f, 2, 0)); }
             if (t == typeof(Rect)) { var f = Floats(v); return new Rect(f[0], f[1], f[2], f[3]); }
