@@ -163,7 +163,7 @@ public class Commands
             Show(root.transform, 0, text);
         }
         // What OnGUI and OnDrawGizmos drew since the last show.
-        foreach (string drawn in GUI.Drawn.Concat(Gizmos.Drawn).Distinct()) text.Append("drawn: " + drawn.Replace("\n", "\\n") + "\n");
+        foreach (string drawn in GUI.Drawn.Concat(Gizmos.Drawn)) text.Append("drawn: " + drawn.Replace("\n", "\\n") + "\n");
         GUI.Drawn.Clear();
         Gizmos.Drawn.Clear();
         return text.ToString();

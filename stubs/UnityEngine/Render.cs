@@ -88,19 +88,25 @@ namespace UnityEngine
         public void Emit(int count) => emitted += count;
     }
 
-    // Draw calls are recorded as text in Drawn (cleared on Engine.Reset).
+    // Draw calls are recorded as text in Drawn, each once (cleared on Engine.Reset).
     public static class Gizmos
     {
         public static Color color = Color.white;
         public static readonly List<string> Drawn = new List<string>();
         static Gizmos() { Engine.Resetting += Drawn.Clear; }
-        public static void DrawSphere(Vector3 center, float radius) => Drawn.Add($"sphere {center} r={radius} {color}");
+        public static void DrawSphere(Vector3 center, float radius) => GUI.Record(Drawn, $"sphere {center} r={radius} {color}");
     }
 
     public static class GUI
     {
         public static readonly List<string> Drawn = new List<string>();
         static GUI() { Engine.Resetting += Drawn.Clear; }
-        public static string TextArea(Rect r, string text) { Drawn.Add(text); return text; }
+        public static string TextArea(Rect r, string text) { Record(Drawn, text); return text; }
+
+        // OnGUI and OnDrawGizmos run every frame: the same draw is kept once.
+        internal static void Record(List<string> drawn, string text)
+        {
+            if (!drawn.Contains(text)) drawn.Add(text);
+        }
     }
 }
