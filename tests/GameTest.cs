@@ -9,7 +9,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test boots a fresh engine with its own save folder and drives it with the host's commands.
-public abstract class GameTest
+public abstract class GameTest : IDisposable
 {
     protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
     protected readonly StringWriter output = new StringWriter();
@@ -24,6 +24,11 @@ public abstract class GameTest
     {
         commands = new Commands(output);
         Commands.Boot(dataPath);
+    }
+
+    public void Dispose()
+    {
+        if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
     }
 
     // Runs host command lines and returns what they printed.
