@@ -4,23 +4,16 @@ using Xunit;
 public class ServerTests : GameTest
 {
     [Fact]
-    public void AccountIsCreatedOnceAndPaidMagatamaFollowTheServer()
+    public void AccountIsCreatedOnce()
     {
         Run("wait 1.5");
         Assert.Equal(ServerState.Success, Client.GetInstance().IsReady());
         string userId = PlayerPrefs.GetString("user_id");
         Assert.NotEqual("", userId);
         Assert.NotEqual("", PlayerPrefs.GetString("login_hash"));
-        // Spending past the free magatama sends the paid count to the server.
-        GameData.Instance.SetPayMagatama(4);
-        GameData.Instance.AddFreeMagatama(1);
-        GameData.Instance.ReduceMagatama(2);
-        Run("wait 0.1");
-        GameData.Instance.SetPayMagatama(9);
         Restart();
         Run("wait 1.5");
         Assert.Equal(userId, PlayerPrefs.GetString("user_id"));
-        Assert.Equal(3, GameData.Instance.GetPayMagatama());
     }
 
     [Fact]

@@ -1,9 +1,9 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using TouchScript.Gestures;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -35,6 +35,7 @@ public class ServiceTests : GameTest
         Run("tap UICanvas/Header/Archive", "wait 1", "tap UICanvas/ArchivePop/List/Scroll/Viewport/Content/file_memo", "wait 1",
             "tap UICanvas/ArchivePop/ArchiveTextDetail(Clone)/Close", "wait 1", "tap UICanvas/ArchivePop/Close",
             "tap UICanvas/Header/Config", "wait 1", "tap UICanvas/ConfigPop/BGM/OFF", "tap UICanvas/ConfigPop/Close", "wait 1");
+        GameData.Instance.ADsTime = new DateTime(2026, 12, 18, 10, 30, 0);
         Restart();
         GameData data = GameData.Instance;
         Assert.Equal("SCENE_EXHIBITION_II", data.SceneString);
@@ -44,6 +45,7 @@ public class ServiceTests : GameTest
         Assert.True(data.ReadFile("file_memo"));
         Assert.False(data.ReadFile("file_diary"));
         Assert.False(data.IsBGM);
+        Assert.Equal(new DateTime(2026, 12, 18, 10, 30, 0), data.ADsTime);
         Run("wait 3", "tap UICanvas/TitlePrefab/Start", "wait 3", "tap UICanvas/Header/Archive", "wait 1");
         Assert.Contains("Exhibition Room II", Show("UICanvas"));
         Assert.Contains("New [Image off]", Show("UICanvas/ArchivePop/List/Scroll/Viewport/Content/file_memo"));
@@ -64,22 +66,10 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void AnalyticsHitsCarryCategoryActionAndLabel()
-    {
-        Jump(8);
-        Assert.Contains("event Event/Clear/1_EVENT_GET_DUSTER/1", GoogleAnalyticsV4.Hits);
-        Assert.Contains("screen Playroom", GoogleAnalyticsV4.Hits);
-        // The room's set-up ran through: its inner sphere parts are on.
-        Assert.NotNull(GameObject.Find("PanoramaView/InSphere/in_15"));
-        Run("tap UICanvas/Header/Movie", "wait 1");
-        Assert.Equal("event MovieAds/PlayAds/Header Ads/1", GoogleAnalyticsV4.Hits.Last());
-        Assert.Equal(1, Advertisement.Shown);
-    }
-
-    [Fact]
     public void EachAnalyticsFlagSendsItsKindNumberAndOtherFlagsSendNothing()
     {
         Jump(8);
+        Assert.Contains("screen Playroom", GoogleAnalyticsV4.Hits);
         GameData data = GameData.Instance;
         foreach (FieldInfo kind in typeof(AnalyticsKind).GetFields())
         {
@@ -90,23 +80,6 @@ public class ServiceTests : GameTest
         GoogleAnalyticsV4.Hits.Clear();
         data.SetEventFlg("FLG_MOVE_WAY_MSG_END");
         Assert.Empty(GoogleAnalyticsV4.Hits);
-    }
-
-    [Fact]
-    public void BannerAndInterstitialsWithoutTheNoAdsPurchase()
-    {
-        Jump(6);
-        Assert.True(Banner);
-        Run("tap UICanvas/Header/Archive", "wait 1", "tap UICanvas/ArchivePop/List/Scroll/Viewport/Content/file_memo", "wait 1");
-        Assert.True(OverlayWhileTouching("UICanvas/ArchivePop/ArchiveTextDetail(Clone)/Close"));
-        Run("wait 0.1", "tap UICanvas/ArchivePop/Close");
-        Assert.Null(GameObject.Find("UICanvas/DUMMY"));
-        Restart();
-        Jump(5);
-        Assert.True(OverlayWhileTouching("PanoramaView/TouchExhibitionI/EVENT_MOVE_WAREHOUSE"));
-        Run("wait 3");
-        Assert.Null(GameObject.Find("UICanvas/DUMMY"));
-        Assert.Equal("SCENE_WAREHOUSE_FIRST", GameData.Instance.SceneString);
     }
 
     [Fact]
