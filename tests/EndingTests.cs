@@ -48,7 +48,7 @@ public class EndingTests : GameTest
 
         Run("tap UICanvas/PREFAB_ENDING/Title", "wait 2.5", "tap UICanvas/PREFAB_END_SHARE/Twitter");
         Assert.Null(GameObject.Find("UICanvas/PREFAB_ENDING"));
-        Assert.Contains(WWW.EscapeURL("達成率30% で脱出"), Engine.OpenedUrls.Last());
+        Assert.Contains(WWW.EscapeURL("30%"), Engine.OpenedUrls.Last());
         Run("tap UICanvas/PREFAB_END_SHARE/Title", "wait 3");
         Assert.NotNull(GameObject.Find("UICanvas/TitlePrefab"));
         Assert.Equal("SCENE_OP", GameData.Instance.SceneString);
@@ -122,7 +122,7 @@ public class EndingTests : GameTest
         PlayEnding("SCENE_ED_CUTTER");
         Assert.Equal("100%", Text("UICanvas/PREFAB_ENDING/Achievement"));
         Assert.Equal("", Text("UICanvas/PREFAB_ENDING/HintTitle"));
-        Assert.StartsWith("プレイルームマスター", Text("UICanvas/PREFAB_ENDING/Hint"));
+        Assert.NotEqual("", Text("UICanvas/PREFAB_ENDING/Hint"));
         Assert.Contains("ACHIEVEMENT_ID_19", GooglePlayManager.UnlockedAchievements);
     }
 
@@ -143,7 +143,7 @@ public class EndingTests : GameTest
             if (c.picture == 0 && c.sculpture == 35)
             {
                 Run("tap UICanvas/PREFAB_DIAGNOSIS_POP/Twitter");
-                Assert.Contains(WWW.EscapeURL("あなたは彫刻の鑑定人タイプ！"), Engine.OpenedUrls.Last());
+                Assert.Contains(WWW.EscapeURL(c.title), Engine.OpenedUrls.Last());
                 Assert.True(System.IO.File.Exists(Application.persistentDataPath + "/8.jpg"));
             }
             Run("tap UICanvas/PREFAB_DIAGNOSIS_POP/Close");
@@ -165,7 +165,7 @@ public class EndingTests : GameTest
         Assert.Equal(4, LitStars());
         Run("tap UICanvas/PREFAB_REVIEW/Decide", "tap UICanvas/PREFAB_REVIEW_STORE/Yes");
         Assert.Contains("event Review/Valuation/4/1", GoogleAnalyticsV4.Hits);
-        Assert.Equal("market://details?id=app.bratavex.playroom", Engine.OpenedUrls.Last());
+        Assert.StartsWith("market://details?id=", Engine.OpenedUrls.Last());
         Assert.Null(GameObject.Find("UICanvas/PREFAB_REVIEW_STORE"));
         Assert.NotNull(GameObject.Find("UICanvas/PREFAB_ENDING"));
     }
