@@ -5,19 +5,13 @@ using UnityEngine;
 
 public class AndroidInAppPurchaseManager : SA.Common.Pattern.Singleton<AndroidInAppPurchaseManager>
 {
-    // TEST ONLY: set by test code (after Engine.Reset, which clears it) to make the store answer paid.
-    public static bool TestPaid;
-
     public static event Action<BillingResult> ActionBillingSetupFinished, ActionProductPurchased,
         ActionProductConsumed, ActionRetrieveProducsFinished;
 
     static AndroidInAppPurchaseManager()
     {
         Engine.Resetting += () =>
-        {
-            TestPaid = false;
             ActionBillingSetupFinished = ActionProductPurchased = ActionProductConsumed = ActionRetrieveProducsFinished = null;
-        };
     }
 
     public static AndroidInAppPurchaseManager Client => Instance;
@@ -38,24 +32,21 @@ public class AndroidInAppPurchaseManager : SA.Common.Pattern.Singleton<AndroidIn
 
     public void Purchase(string sku)
     {
-        Debug.Log("[Billing] Purchase " + sku + (TestPaid ? " (test: paid)" : " (unpaid: fails)"));
-        BillingResult r = TestPaid
-            ? new BillingResult(true, "Purchase successful", new GooglePurchaseTemplate { SKU = sku, OrderId = "TEST." + sku, Signature = "TEST", OriginalJson = "{\"productId\":\"" + sku + "\"}" })
-            : new BillingResult(false, "User canceled", null, 1);
-        NextFrame.Call(() => ActionProductPurchased?.Invoke(r));
+        Debug.Log("[Billing] Purchase " + sku + " (unpaid: fails)");
+        NextFrame.Call(() => ActionProductPurchased?.Invoke(new BillingResult(false, "User canceled", null, 1)));
     }
 
     public void Consume(string sku)
     {
         Debug.Log("[Billing] Consume " + sku);
-        NextFrame.Call(() => ActionProductConsumed?.Invoke(new BillingResult(TestPaid, TestPaid ? "Consumed" : "Item not owned", null, TestPaid ? 0 : 8)));
+        NextFrame.Call(() => ActionProductConsumed?.Invoke(new BillingResult(false, "Item not owned", null, 8)));
     }
 }
 
 public class GoogleInventory
 {
     public List<GoogleProductTemplate> Products => AndroidNativeSettings.Instance.InAppProducts;
-    public bool IsProductPurchased(string sku) => AndroidInAppPurchaseManager.TestPaid;
+    public bool IsProductPurchased(string sku) => false;
 }
 
 public class BillingResult
