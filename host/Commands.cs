@@ -105,10 +105,10 @@ public class Commands
         else if (obj.GetComponent<Collider>() != null)
         {
             Vector3 pos = ScreenPoint(obj);
-            Input.SetMouse(pos, true, false);
+            Input.SetMouse(pos, false);
             obj.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
             Engine.Step();
-            Input.SetMouse(pos, false, true);
+            Input.SetMouse(pos, true);
             obj.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
             obj.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
         }
@@ -123,9 +123,9 @@ public class Commands
     // A touch at a screen point: the gesture events and the mouse.
     public static void TapAt(Vector3 pos)
     {
-        Input.SetMouse(pos, true, false);
+        Input.SetMouse(pos, false);
         Engine.Step();
-        Input.SetMouse(pos, false, true);
+        Input.SetMouse(pos, true);
         IT_Gesture.RaiseTap(pos);
         Engine.Step();
     }
@@ -135,7 +135,7 @@ public class Commands
     {
         Vector3 from = ScreenPoint(obj);
         bool collider = obj.GetComponent<Collider>() != null;
-        Input.SetMouse(from, true, false);
+        Input.SetMouse(from, false);
         if (collider) obj.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
         IT_Gesture.RaiseDrag(from, new Vector2(dx, dy), 5);
         for (int i = 0; i < 5; i++)

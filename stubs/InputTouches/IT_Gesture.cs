@@ -25,14 +25,14 @@ public static class IT_Gesture
     // A single tap at a screen point.
     public static void RaiseTap(Vector2 pos)
     {
-        Input.SetMouse(pos, true, true);
+        Input.SetMouse(pos, true);
         onMultiTapE?.Invoke(new Tap { pos = pos });
     }
 
     // A drag from a screen point: start now, one dragging event on each of the next `frames` frames, end on the frame after.
     public static void RaiseDrag(Vector2 from, Vector2 delta, int frames = 5)
     {
-        Input.SetMouse(from, true, false);
+        Input.SetMouse(from, false);
         onDraggingStartE?.Invoke(new DragInfo { pos = from });
         DragStep(from, delta / frames, frames);
     }
@@ -41,12 +41,12 @@ public static class IT_Gesture
     {
         if (left == 0)
         {
-            Input.SetMouse(pos, false, true);
+            Input.SetMouse(pos, true);
             onDraggingEndE?.Invoke(new DragInfo { pos = pos });
             return;
         }
         pos += step;
-        Input.SetMouse(pos, false, false);
+        Input.SetMouse(pos, false);
         onDraggingE?.Invoke(new DragInfo { pos = pos, delta = step });
         DragStep(pos, step, left - 1);
     });

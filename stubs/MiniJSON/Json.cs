@@ -108,49 +108,20 @@ namespace MiniJSON
             }
         }
 
+        // Client serialises string maps only.
         public static string Serialize(object obj)
         {
-            var b = new StringBuilder();
-            Write(b, obj);
-            return b.ToString();
-        }
-
-        static void Write(StringBuilder b, object o)
-        {
-            switch (o)
+            var b = new StringBuilder("{");
+            bool first = true;
+            foreach (DictionaryEntry e in (IDictionary)obj)
             {
-                case null: b.Append("null"); break;
-                case string s: WriteString(b, s); break;
-                case bool v: b.Append(v ? "true" : "false"); break;
-                case IDictionary d:
-                    b.Append('{');
-                    bool first = true;
-                    foreach (DictionaryEntry e in d)
-                    {
-                        if (!first) b.Append(',');
-                        first = false;
-                        WriteString(b, e.Key.ToString());
-                        b.Append(':');
-                        Write(b, e.Value);
-                    }
-                    b.Append('}');
-                    break;
-                case IList l:
-                    b.Append('[');
-                    for (int i = 0; i < l.Count; i++)
-                    {
-                        if (i > 0) b.Append(',');
-                        Write(b, l[i]);
-                    }
-                    b.Append(']');
-                    break;
-                case char ch: WriteString(b, ch.ToString()); break;
-                case float f: b.Append(f.ToString("R", CultureInfo.InvariantCulture)); break;
-                case double f: b.Append(f.ToString("R", CultureInfo.InvariantCulture)); break;
-                case IConvertible n when n.GetTypeCode() >= TypeCode.SByte && n.GetTypeCode() <= TypeCode.Decimal:
-                    b.Append(n.ToString(CultureInfo.InvariantCulture)); break;
-                default: WriteString(b, o.ToString()); break;
+                if (!first) b.Append(',');
+                first = false;
+                WriteString(b, e.Key.ToString());
+                b.Append(':');
+                WriteString(b, (string)e.Value);
             }
+            return b.Append('}').ToString();
         }
 
         static void WriteString(StringBuilder b, string s)

@@ -7,15 +7,13 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool loop, playOnAwake;
+        public bool loop;
         float started;
         bool playing;
 
         // Clip names of every Play / PlayOneShot since the last Engine.Reset (for hosts and tests).
         public static readonly List<string> Played = new List<string>();
         static AudioSource() { Engine.Resetting += Played.Clear; }
-
-        void OnEnable() { if (playOnAwake) Play(); }
 
         public bool isPlaying => playing && clip != null && (loop || Time.time - started < clip.length);
 

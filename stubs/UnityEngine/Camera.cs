@@ -10,7 +10,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
         public float orthographicSize = 5f;
 
         // The first active enabled camera named "Main Camera" (or tagged MainCamera).

@@ -134,24 +134,20 @@ namespace UnityEngine
     public static class Input
     {
         static readonly Dictionary<KeyCode, int> keys = new Dictionary<KeyCode, int>();
-        static int downFrame = -1, upFrame = -1;
-        static bool held;
+        static int upFrame = -1;
         public static Vector3 mousePosition { get; private set; }
 
-        internal static void Clear() { keys.Clear(); downFrame = upFrame = -1; held = false; mousePosition = Vector3.zero; }
+        internal static void Clear() { keys.Clear(); upFrame = -1; mousePosition = Vector3.zero; }
         public static void SetKey(KeyCode k) => keys[k] = Time.frameCount + 1;
 
-        public static void SetMouse(Vector3 pos, bool down, bool up)
+        public static void SetMouse(Vector3 pos, bool up)
         {
             mousePosition = pos;
-            if (down) { downFrame = Time.frameCount + 1; held = true; }
-            if (up) { upFrame = Time.frameCount + 1; held = false; }
+            if (up) upFrame = Time.frameCount + 1;
         }
 
         public static bool GetKeyDown(KeyCode k) => keys.TryGetValue(k, out int f) && f == Time.frameCount;
-        public static bool GetMouseButtonDown(int b) => b == 0 && downFrame == Time.frameCount;
         public static bool GetMouseButtonUp(int b) => b == 0 && upFrame == Time.frameCount;
-        public static bool GetMouseButton(int b) => b == 0 && (held || downFrame == Time.frameCount);
     }
 
     public static class Debug
@@ -211,8 +207,6 @@ namespace UnityEngine
         internal class Store
         {
             public Dictionary<string, string> s { get; set; } = new Dictionary<string, string>();
-            public Dictionary<string, int> i { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> f { get; set; } = new Dictionary<string, float>();
         }
 
         static Store data = new Store();
@@ -227,16 +221,9 @@ namespace UnityEngine
             File.WriteAllText(FilePath, JsonSerializer.Serialize(data));
         }
 
-        public static bool HasKey(string k) => data.s.ContainsKey(k) || data.i.ContainsKey(k) || data.f.ContainsKey(k);
-        public static void DeleteKey(string k) { data.s.Remove(k); data.i.Remove(k); data.f.Remove(k); Save(); }
-        public static void DeleteAll() { data = new Store(); Save(); }
+        public static bool HasKey(string k) => data.s.ContainsKey(k);
         public static string GetString(string k, string d = "") => data.s.TryGetValue(k, out var v) ? v : d;
-        public static int GetInt(string k, int d = 0) => data.i.TryGetValue(k, out var v) ? v : d;
-        public static float GetFloat(string k, float d = 0) => data.f.TryGetValue(k, out var v) ? v : d;
-        public static void SetString(string k, string v) { DeleteQuiet(k); data.s[k] = v; Save(); }
-        public static void SetInt(string k, int v) { DeleteQuiet(k); data.i[k] = v; Save(); }
-        public static void SetFloat(string k, float v) { DeleteQuiet(k); data.f[k] = v; Save(); }
-        static void DeleteQuiet(string k) { data.s.Remove(k); data.i.Remove(k); data.f.Remove(k); }
+        public static void SetString(string k, string v) { data.s[k] = v; Save(); }
     }
 }
 

@@ -370,22 +370,8 @@ namespace UnityEngine
                 return cache[path] = tex;
             }
             if (File.Exists(b + ".wav"))
-                return cache[path] = new AudioClip { name = name, length = WavLength(File.ReadAllBytes(b + ".wav")) };
+                return cache[path] = new AudioClip { name = name };
             return null;
-        }
-
-        static float WavLength(byte[] w)
-        {
-            int rate = 0;
-            for (int i = 12; i + 8 <= w.Length;)
-            {
-                string id = System.Text.Encoding.ASCII.GetString(w, i, 4);
-                int size = BitConverter.ToInt32(w, i + 4);
-                if (id == "fmt " && i + 16 <= w.Length) rate = BitConverter.ToInt32(w, i + 16);
-                if (id == "data") return rate > 0 ? (float)size / rate : 0;
-                i += 8 + size + (size & 1);
-            }
-            return 0;
         }
     }
 }

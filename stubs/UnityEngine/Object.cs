@@ -28,7 +28,6 @@ namespace UnityEngine
 
     public class Coroutine : YieldInstruction
     {
-        internal MonoBehaviour owner;
         internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal float until;
         internal Coroutine waitFor;
@@ -261,7 +260,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            var c = new Coroutine { owner = this };
+            var c = new Coroutine();
             c.stack.Push(routine);
             c.Advance();
             if (!c.done) routines.Add(c);

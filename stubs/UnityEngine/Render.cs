@@ -4,10 +4,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
-    }
+    public class Shader : Object { }
 
     public class Material : Object
     {
@@ -42,8 +39,6 @@ namespace UnityEngine
             set => materials[0] = value;
         }
     }
-
-    public class MeshRenderer : Renderer { }
 
     public class Mesh : Object
     {

@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public Transform parent { get => par; set => SetParent(value, true); }
         public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public Vector3 position

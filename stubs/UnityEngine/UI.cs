@@ -7,9 +7,6 @@ using UnityEngine.Events;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-
     // A call set in the inspector: on target, the first MonoBehaviour with a method of that name.
     [Serializable]
     public class PersistentCall
@@ -43,20 +40,12 @@ namespace UnityEngine.Events
 
     public class UnityEvent : UnityEventBase
     {
-        List<UnityAction> listeners = new List<UnityAction>();
-        public void AddListener(UnityAction a) => listeners.Add(a);
-        public void RemoveListener(UnityAction a) => listeners.Remove(a);
-        public void RemoveAllListeners() => listeners.Clear();
-        public void Invoke() { InvokeCalls(new object[0]); foreach (var l in listeners.ToArray()) l(); }
+        public void Invoke() => InvokeCalls(new object[0]);
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> a) => listeners.Add(a);
-        public void RemoveListener(UnityAction<T0> a) => listeners.Remove(a);
-        public void RemoveAllListeners() => listeners.Clear();
-        public void Invoke(T0 v) { InvokeCalls(new object[] { v }); foreach (var l in listeners.ToArray()) l(v); }
+        public void Invoke(T0 v) => InvokeCalls(new object[] { v });
     }
 }
 
@@ -76,7 +65,6 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         protected virtual void OnPopulateMesh(VertexHelper v) { v.Clear(); v.currentVertCount = 4; }
     }
 
