@@ -130,7 +130,9 @@ public class TitleTests : GameTest
         Assert.True(Playing("Room") && Playing("BGM"));
         Run("tap UICanvas/ConfigPop/Close", "wait 0.1");
         Assert.Null(GameObject.Find("UICanvas/ConfigPop"));
+        SoundManager.Instance.StopBGM(); // as an event's STOP_BGM: opening Config leaves it stopped
         Run("tap UICanvas/Header/Config", "tap UICanvas/ConfigPop/Top", "tap UICanvas/ConfigPop/TopPop/No");
+        Assert.False(Playing("BGM"));
         Assert.Null(GameObject.Find("UICanvas/ConfigPop/TopPop"));
         Run("tap UICanvas/ConfigPop/Top", "tap UICanvas/ConfigPop/TopPop/Yes");
         Assert.NotNull(GameObject.Find("UICanvas/FADE_OUT"));
