@@ -143,6 +143,9 @@ public class MenuTests : GameTest
         Assert.False(Active(Hint + "MagatamaPop/Select"));
         Run("tap " + Hint + "MagatamaPop/ShopBtn");
         Assert.True(Active(Shop + "5") && Active(Shop + "Ad"));
+        // The billing stand-in's products, priced as HintScript writes them.
+        Assert.Equal(AndroidNativeSettings.Instance.InAppProducts.Select(p => "¥ " + p.Price),
+            new[] { "1", "2", "3", "4", "5", "Ad" }.Select(n => Text(Shop + n + "/Price")));
         Assert.Contains("(unpaid: fails)", Logged("tap " + Shop + "1", "wait 0.5"));
         Assert.Equal(0, GameData.Instance.GetAllMagatama());
         Run("tap " + Hint + "Shop/Mail");
