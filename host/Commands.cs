@@ -154,7 +154,7 @@ public class Commands
         return camera != null ? camera.WorldToScreenPoint(obj.transform.position) : obj.transform.position;
     }
 
-    // The active objects under obj (or every root), with their texts, sprites, toggles and sounds.
+    // The active objects under obj (or every root), with their texts, sprites, textures, toggles, camera turns, sounds and animations.
     public static string Show(GameObject obj)
     {
         StringBuilder text = new StringBuilder();
@@ -181,6 +181,9 @@ public class Commands
             else if (c is Image && ((Image)c).sprite != null) text.Append(" <" + ((Image)c).sprite.name + ">");
             else if (c is Toggle) text.Append(((Toggle)c).isOn ? " [on]" : " [off]");
             else if (c is Button && !((Button)c).interactable) text.Append(" [button disabled]");
+            else if (c is Renderer && ((Renderer)c).sharedMaterials?.FirstOrDefault()?.mainTexture != null) text.Append(" <" + ((Renderer)c).sharedMaterials[0].mainTexture.name + ">");
+            else if (c is Camera) text.Append(" (turn " + (int)Math.Round(t.rotation.eulerAngles.y) % 360 + ")");
+            else if (c is Animator && ((Animator)c).state != null) text.Append(" (anim " + ((Animator)c).state + ")");
             else if (c is AudioSource && ((AudioSource)c).isPlaying && ((AudioSource)c).clip != null) text.Append(" (playing " + ((AudioSource)c).clip.name + ")");
         }
         text.Append('\n');
