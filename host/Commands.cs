@@ -166,6 +166,9 @@ public class Commands
         foreach (string drawn in GUI.Drawn.Concat(Gizmos.Drawn)) text.Append("drawn: " + drawn.Replace("\n", "\\n") + "\n");
         GUI.Drawn.Clear();
         Gizmos.Drawn.Clear();
+        // The clips started since the last show, with their volumes.
+        foreach (string played in AudioSource.Started) text.Append("played: " + played + "\n");
+        AudioSource.Started.Clear();
         return text.ToString();
     }
 

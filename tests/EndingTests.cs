@@ -7,14 +7,14 @@ public class EndingTests : GameTest
 {
     static readonly string[] RightPictures = { "item_picture_portrait", "item_picture_dogroom", "item_picture_crucifixion", "item_picture_playroom" };
 
-    // Hangs the pictures, backs out of the frame and confirms the pop; returns the scene that follows.
+    // Hangs the pictures, backs out of the frame and confirms the pop; returns the scene that follows; a last show clears the clips played so far.
     string HangAndConfirm(string scene, bool bigFrame, params string[] pictures)
     {
         Continue(scene);
         if (bigFrame) GameData.Instance.SetEventFlg("FLG_EXHIBITION_II_SET_BIG_FRAME");
         for (int i = 0; i < pictures.Length; i++) GameData.Instance.SetPictureDic((i + 1).ToString(), pictures[i]);
         Run("tap PanoramaView/TouchExhibitionII/EVENT_EXHIBITION_II_FRAME", "wait 1", "tap EventCanvas/BackBtn", "wait 1",
-            "tap UICanvas/PREFAB_SELECT_COMPLETE_POP/OK", "wait 8");
+            "tap UICanvas/PREFAB_SELECT_COMPLETE_POP/OK", "wait 8", "show");
         return GameData.Instance.SceneString;
     }
 

@@ -13,7 +13,9 @@ namespace UnityEngine
 
         // Clip names of every Play / PlayOneShot since the last Engine.Reset (for hosts and tests).
         public static readonly List<string> Played = new List<string>();
-        static AudioSource() { Engine.Resetting += Played.Clear; }
+        // The same as "clip (volume v)", kept until the host's show clears it (or Engine.Reset).
+        public static readonly List<string> Started = new List<string>();
+        static AudioSource() { Engine.Resetting += Played.Clear; Engine.Resetting += Started.Clear; }
 
         void OnEnable() { if (playOnAwake) Play(); }
 
@@ -23,14 +25,20 @@ namespace UnityEngine
         {
             playing = clip != null;
             started = Time.time;
-            if (clip != null) Played.Add(clip.name);
+            if (clip != null) Record(clip, volume);
         }
 
         public void Stop() => playing = false;
 
         public void PlayOneShot(AudioClip c, float volumeScale = 1f)
         {
-            if (c != null) Played.Add(c.name);
+            if (c != null) Record(c, volume * volumeScale);
+        }
+
+        static void Record(AudioClip c, float v)
+        {
+            Played.Add(c.name);
+            Started.Add(c.name + " (volume " + v.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + ")");
         }
     }
 }
