@@ -39,9 +39,8 @@ public class PlayTests : GameTest
         Run(T("EVENT_MOVE_DOGROOM"), "wait 7");
         Assert.Equal("Playroom", From);
         string screen = Run("show");
-        foreach (string part in new[] { "TouchDogroom", "Room (playing 405)", "PREFAB_FADE_IN_WHITE", "\"Dog Room\"", "Header", "in_11" })
+        foreach (string part in new[] { "TouchDogroom", "Room (playing 405)", "PREFAB_FADE_IN_WHITE", "\"Dog Room\"", "Header", "in_11", "polygon_01 <01_1>" })
             Assert.Contains(part, screen);
-        Assert.Equal("01_1", GameObject.Find("PanoramaView/Sphere/polygon_01").GetComponent<Renderer>().material.mainTexture.name);
         Assert.True(GameObject.Find("AdfurikunUtility").GetComponent<AdfurikunUtility>().bannerShown && Manager.GetComponent<RandomSoundManager>().sec > 0);
     }
 
@@ -178,14 +177,13 @@ public class PlayTests : GameTest
     {
         ContinueWith("SCENE_PORTRAIT");
         G.IsBGM = G.IsSE = false;
-        int se = AudioSource.Played.Count;
+        Run("show");
         SoundManager m = SoundManager.Instance;
         m.StopRoomBGM();
         m.PlayRoomBGM("405", 0.5f);
         m.PlaySE("113");
         m.PlayRandomSE("330", 0.8f);
-        Assert.DoesNotContain("(playing", Run("show SoundManager"));
-        Assert.Equal("330", string.Join(",", AudioSource.Played.GetRange(se, AudioSource.Played.Count - se)));
+        Assert.Equal("SoundManager\n  Room\n  SE\n  BGM\n  Random\nplayed: 330 (volume 0.8)\n", Run("show SoundManager"));
         G.IsBGM = true;
         m.PlayBGM("503", 1f);
         m.BGMFadeOut();
