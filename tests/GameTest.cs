@@ -55,19 +55,20 @@ public abstract class GameTest
     }
 }
 
-// The game server stand-in, started once for the test run; API_URL points the game at it.
+// The game server stand-in, started once for the test run on a temp accounts file (deleted at the end); API_URL points the game at it.
 public static class ApiServer
 {
     private static Process process;
     public static readonly int Port = FreePort();
+    private static readonly string accounts = Path.Combine(Path.GetTempPath(), "apiserver-" + Guid.NewGuid().ToString("N") + ".json");
 
     public static void Start()
     {
         Environment.SetEnvironmentVariable("API_URL", "http://127.0.0.1:" + Port + "/");
-        process = Process.Start(new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "ApiServer.dll") + " " + Port) { RedirectStandardOutput = true });
+        process = Process.Start(new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "ApiServer.dll") + " " + Port + " " + accounts) { RedirectStandardOutput = true });
         process.OutputDataReceived += (sender, e) => { };
         process.BeginOutputReadLine();
-        AppDomain.CurrentDomain.ProcessExit += (sender, e) => Stop();
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => { Stop(); File.Delete(accounts); };
         for (int i = 0; i < 100; i++)
         {
             try { new TcpClient("127.0.0.1", Port).Dispose(); return; } catch (SocketException) { Thread.Sleep(100); }

@@ -41,4 +41,23 @@ public class ServerTests : GameTest
             ApiServer.Start();
         }
     }
+
+    [Fact]
+    public void ANewServerStartStillKnowsTheSavedPlayerItsMagatamaAndNoAds()
+    {
+        Run("wait 1.5");
+        string userId = PlayerPrefs.GetString("user_id");
+        Client.GetInstance().SetMagatamaCount("3", response => { });
+        Client.GetInstance().SetClientStatusNotAd(response => { });
+        Run("wait 0.1");
+        ApiServer.Stop();
+        ApiServer.Start();
+        GameData.Instance.SetPayMagatama(0);
+        GameData.Instance.IsPurchaseAds = false;
+        Restart();
+        Run("wait 1.5");
+        Assert.Equal(userId, PlayerPrefs.GetString("user_id"));
+        Assert.Equal(3, GameData.Instance.GetPayMagatama());
+        Assert.True(GameData.Instance.IsPurchaseAds);
+    }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the game's API server that src/Client.cs talks to (handshake, account calls; accounts in memory).
+// Stand-in for the game's API server that src/Client.cs talks to (handshake, account calls; accounts kept in a file).
+// Arguments: PORT ACCOUNTS_FILE.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,14 +11,15 @@ using System.Text.Json;
 using System.Web;
 
 string port = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("API_PORT") ?? "8080";
+string file = args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "accounts.json");
 byte[] iv = Convert.FromBase64String("ZXNxdWFkcmFlc3F1YWRyYQ==");
 var keys = new Dictionary<string, byte[]>();
-var accounts = new Dictionary<string, Account>();
-var json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+var json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping, IncludeFields = true };
+var accounts = File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, Account>>(File.ReadAllText(file), json) : new Dictionary<string, Account>();
 var listener = new HttpListener();
 listener.Prefixes.Add($"http://127.0.0.1:{port}/");
 listener.Start();
-Console.WriteLine($"ApiServer listening on http://127.0.0.1:{port}/");
+Console.WriteLine($"ApiServer listening on http://127.0.0.1:{port}/, accounts in {file}");
 
 while (true) {
     var ctx = listener.GetContext();
@@ -78,6 +80,7 @@ string Call(string path, System.Collections.Specialized.NameValueCollection form
             userId = (accounts.Count + 1).ToString();
             accounts[userId] = new Account { Hash = hash };
             data = new() { ["user_id"] = userId, ["login_hash"] = hash };
+            Save();
             break;
         case "account/getUserInfo":
             if (account == null) return Serialize(new() { ["status"] = "NG" });
@@ -86,9 +89,12 @@ string Call(string path, System.Collections.Specialized.NameValueCollection form
         case "account/setMagatamaCount":
             if (account == null || !int.TryParse(req.GetValueOrDefault("magatama"), out int count)) return Serialize(new() { ["status"] = "NG" });
             account.Magatama = count;
+            Save();
             break;
         case "account/setClientStatusNotAd":
             if (account == null) return Serialize(new() { ["status"] = "NG" });
+            account.Ads = "1";
+            Save();
             break;
         case "account/createGooglePurchaseData":
         case "account/createAppPurchaseData":
@@ -101,6 +107,7 @@ string Call(string path, System.Collections.Specialized.NameValueCollection form
     return Serialize(answer);
 }
 
+void Save() => File.WriteAllText(file, JsonSerializer.Serialize(accounts, json));
 static string Base64(string s) => (s ?? "").Replace(' ', '+');
 string Serialize(Dictionary<string, string> d) => JsonSerializer.Serialize(d, json);
 
