@@ -6,6 +6,11 @@ using UnityEngine;
 public class VibrateScript {
 
 	public static void vibrate(int time){
-		Debug.Log("vibrate:" + time);
+		#if UNITY_ANDROID && !UNITY_EDITOR
+		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaObject vibrator = activity.Call<AndroidJavaObject>("getSystemService", "vibrator");
+		vibrator.Call("vibrate", (long)time);
+		#endif
 	}
 }

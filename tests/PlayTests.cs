@@ -168,7 +168,7 @@ public class PlayTests : GameTest
     {
         ContinueWith("SCENE_DOGROOM");
         G.IsVIBRATE = false;
-        Run(T("EVENT_DOGROOM_DOG"));
+        Assert.DoesNotContain("[Vibrator]", Logged(T("EVENT_DOGROOM_DOG")));
         Assert.Equal(0, Engine.Vibrations);
         Assert.True(Flag("FLG_DOGROOM_WAKE_DOG") && Run("show EventCanvas/Msg").Contains("growls"));
     }
@@ -201,9 +201,10 @@ public class PlayTests : GameTest
         Run(T("EVENT_PORTRAIT_TV"));
         Vector3 at = Img.transform.position;
         int movies = AdfurikunMovieInterstitialUtility.Played;
-        foreach (string b in new[] { "Play", "Knock", "Buzz", "Shake" }) Run("tap EventCanvas/PREFAB_MOVIE_AD/" + b);
+        foreach (string b in new[] { "Play", "Knock" }) Run("tap EventCanvas/PREFAB_MOVIE_AD/" + b);
+        Assert.Contains("[Vibrator] vibrate 5 ms", Logged("tap EventCanvas/PREFAB_MOVIE_AD/Buzz", "tap EventCanvas/PREFAB_MOVIE_AD/Shake"));
         Assert.Equal(movies + 1, AdfurikunMovieInterstitialUtility.Played);
-        Assert.Equal(1, Engine.Vibrations);
+        Assert.Equal(2, Engine.Vibrations);
         Assert.Contains("602", AudioSource.Played);
         Assert.NotEqual(at, Img.transform.position);
         Run("tap EventCanvas/PREFAB_MOVIE_AD/Close");
