@@ -171,5 +171,9 @@ public class ServiceTests : GameTest
         Assert.Contains("drawn: sphere (1.0, 0.6, 0.0) r=0.3 RGBA(0.000, 1.000, 0.000, 1.000)", screen);
         Assert.Contains("drawn: sphere (0.7, 0.7, 0.0) r=0.3 RGBA(1.000, 0.000, 0.000, 1.000)", screen);
         Assert.DoesNotContain("sphere", Run("wait 1", "show"));
+        // A drag to world (1.7, 1.7), outside the disc: the ray misses the mesh and the point falls back to the grid's position.
+        screen = Run("drag PolarGrid 326 326", "show");
+        Assert.Contains("drawn: sphere (1.4, 1.4", screen);
+        Assert.DoesNotContain("sphere (1.7, 1.7", screen);
     }
 }

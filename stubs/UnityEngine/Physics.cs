@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics: Ray, RaycastHit, Bounds, colliders (axis-aligned boxes), raycasts, triggers.
+// Stand-in for Unity's physics: Ray, RaycastHit, Bounds, colliders (axis-aligned boxes; a mesh's triangles for raycasts), raycasts, triggers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -69,10 +69,13 @@ namespace UnityEngine
         public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
         {
             hit = default;
-            if (!enabled || !bounds.IntersectRay(ray, out float d) || d > maxDistance) return false;
+            if (!enabled || !Intersect(ray, out float d) || d > maxDistance) return false;
             hit = new RaycastHit { collider = this, distance = d, point = ray.GetPoint(d) };
             return true;
         }
+
+        // Distance along the ray to where it meets the collider.
+        protected virtual bool Intersect(Ray ray, out float distance) => bounds.IntersectRay(ray, out distance);
 
         static Collider()
         {
@@ -92,6 +95,28 @@ namespace UnityEngine
     {
         public Mesh sharedMesh;
         protected override Bounds LocalBox => sharedMesh != null ? sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.zero);
+
+        // The nearest of sharedMesh's triangles (in the collider's transform) that the ray crosses: Moller-Trumbore.
+        protected override bool Intersect(Ray ray, out float distance)
+        {
+            distance = float.PositiveInfinity;
+            if (sharedMesh == null) return false;
+            Vector3[] v = sharedMesh.vertices.Select(transform.TransformPoint).ToArray();
+            int[] t = sharedMesh.triangles;
+            for (int i = 0; i + 2 < t.Length; i += 3)
+            {
+                Vector3 a = v[t[i]], e1 = v[t[i + 1]] - a, e2 = v[t[i + 2]] - a;
+                Vector3 p = Vector3.Cross(ray.direction, e2);
+                float det = Dot(e1, p);
+                if (Math.Abs(det) < 1e-9f) continue;
+                Vector3 s = ray.origin - a, q = Vector3.Cross(s, e1);
+                float u = Dot(s, p) / det, w = Dot(ray.direction, q) / det, d = Dot(e2, q) / det;
+                if (u >= 0 && w >= 0 && u + w <= 1 && d >= 0 && d < distance) distance = d;
+            }
+            return distance < float.PositiveInfinity;
+        }
+
+        static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
     }
 
     public static class Physics
