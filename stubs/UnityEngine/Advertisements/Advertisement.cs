@@ -12,17 +12,12 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        public static int Shown;
-
-        static Advertisement() { Engine.Resetting += () => Shown = 0; }
-
         public static void Initialize(string appId, bool testMode) => Debug.Log("[UnityAds] Initialize " + appId);
 
         public static bool IsReady() => true;
 
         public static void Show(string placementId, ShowOptions options)
         {
-            Shown++;
             Debug.Log("[UnityAds] Show " + placementId + ": finished next frame");
             NextFrame.Call(() => options?.resultCallback?.Invoke(ShowResult.Finished));
         }
