@@ -4,19 +4,6 @@ using Xunit;
 public class ServerTests : GameTest
 {
     [Fact]
-    public void AccountIsCreatedOnce()
-    {
-        Run("wait 1.5");
-        Assert.Equal(ServerState.Success, Client.GetInstance().IsReady());
-        string userId = PlayerPrefs.GetString("user_id");
-        Assert.NotEqual("", userId);
-        Assert.NotEqual("", PlayerPrefs.GetString("login_hash"));
-        Restart();
-        Run("wait 1.5");
-        Assert.Equal(userId, PlayerPrefs.GetString("user_id"));
-    }
-
-    [Fact]
     public void ServerDownLeavesErrorRemovesLoadingAndPlayGoesOn()
     {
         ApiServer.Stop();
@@ -36,10 +23,13 @@ public class ServerTests : GameTest
     }
 
     [Fact]
-    public void ANewServerStartStillKnowsTheSavedPlayerItsMagatamaAndNoAds()
+    public void AccountIsCreatedOnceAndANewServerStartStillKnowsItsMagatamaAndNoAds()
     {
         Run("wait 1.5");
+        Assert.Equal(ServerState.Success, Client.GetInstance().IsReady());
         string userId = PlayerPrefs.GetString("user_id");
+        Assert.NotEqual("", userId);
+        Assert.NotEqual("", PlayerPrefs.GetString("login_hash"));
         Client.GetInstance().SetMagatamaCount("3", response => { });
         Client.GetInstance().SetClientStatusNotAd(response => { });
         Run("wait 0.1");
