@@ -74,7 +74,7 @@ public static class ApiServer
         process.OutputDataReceived += (sender, e) => { };
         process.BeginOutputReadLine();
         AppDomain.CurrentDomain.ProcessExit += (sender, e) => { Stop(); File.Delete(accounts); };
-        for (int i = 0; i < 100; i++)
+        for (int i = 0; i < 300; i++)
         {
             try { new TcpClient("127.0.0.1", Port).Dispose(); return; } catch (SocketException) { Thread.Sleep(100); }
         }

@@ -36,8 +36,12 @@ while (true) {
     Console.WriteLine($"{path} -> {answer}");
     byte[] bytes = Encoding.UTF8.GetBytes(answer ?? "not found");
     ctx.Response.ContentType = "application/json; charset=utf-8";
-    ctx.Response.OutputStream.Write(bytes);
-    ctx.Response.Close();
+    try {
+        ctx.Response.OutputStream.Write(bytes);
+        ctx.Response.Close();
+    } catch (Exception ex) {
+        Console.Error.WriteLine($"{path}: the client hung up before its answer: {ex.Message}");
+    }
 }
 
 string HandShake(string publicKey) {

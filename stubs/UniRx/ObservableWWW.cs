@@ -10,7 +10,7 @@ namespace UniRx
 {
     public static class ObservableWWW
     {
-        static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
         public static IObservable<string> Post(string url, WWWForm content) =>
             Rx.Create<string>(o =>
