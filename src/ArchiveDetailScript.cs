@@ -47,7 +47,7 @@ public class ArchiveDetailScript : MonoBehaviour {
 		// The first page hides Prev, the last page hides Next, and pages in between show both.
 		if(page == 0){
 			PrevBtnObj.SetActive(false);
-			NextBtnObj.SetActive(true);
+			NextBtnObj.SetActive(1 < maxPage);
 		}else if(maxPage == (page + 1)){
 			PrevBtnObj.SetActive(true);
 			NextBtnObj.SetActive(false);

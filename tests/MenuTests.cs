@@ -63,6 +63,16 @@ public class MenuTests : GameTest
         Assert.False(Active(Item + "PageFeed/Next"));
         Run("tap " + Item + "PageFeed/Prev");
         Assert.True(Active(Item + "List/" + all[9]) && !Active(Item + "List/" + all[10]));
+
+        // Back from matching with the picked item off the shown page, then a used item from page two.
+        Run("tap " + Item + "List/" + all[0], "tap " + Item + "Action/Match", "tap " + Item + "PageFeed/Next", "tap " + Item + "Action/MatchBack");
+        Assert.Equal("Sketchbook", Text(Item + "Detail/Name"));
+        Run("tap " + Item + "Action/Match", "tap " + Item + "List/" + all[10], "tap " + Item + "PageFeed/Prev", "tap " + Item + "Action/MatchBack");
+        Assert.Equal("Sketchbook", Text(Item + "Detail/Name"));
+        Run("tap " + Item + "PageFeed/Next", "tap " + Item + "List/" + all[10], "tap " + Item + "Action/Use", "wait 0.5");
+        Engine.Errors.Clear();
+        Run("tap UICanvas/Header/Item");
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -95,10 +105,11 @@ public class MenuTests : GameTest
         Run("wait 1");
         GameData.Instance.SetArchiveGet("file_museum_guide");
         GameData.Instance.SetArchiveGet("file_ghoulian_1");
+        GameData.Instance.SetArchiveGet("file_memo");
         Continue("SCENE_WAREHOUSE");
         Run("tap UICanvas/Header/Archive");
         string list = Show(Arc + "List");
-        Assert.Equal(3, list.Split("\"????\"").Length - 1);
+        Assert.Equal(2, list.Split("\"????\"").Length - 1);
         Assert.Contains("file_museum_guide\n", list);
         Assert.Contains("Text \"Museum guide\"\n", list);
         Assert.DoesNotContain("New [Image off]", Show(Arc + "List/Scroll/Viewport/Content/file_museum_guide"));
@@ -115,6 +126,12 @@ public class MenuTests : GameTest
         Assert.Equal("Room I: sculptures.", Text(Detail + "Text"));
         Assert.Contains("showIntersAd", Logged("tap " + Detail + "Close"));
         Assert.Contains("New [Image off]", Show(Arc + "List/Scroll/Viewport/Content/file_museum_guide"));
+
+        // A comma without a page break is one page: no Next.
+        Run("tap " + Arc + "List/Scroll/Viewport/Content/file_memo");
+        Assert.Equal("1/1", Text(Detail + "Page/Text"));
+        Assert.False(Active(Detail + "Next"));
+        Run("tap " + Detail + "Close");
 
         Run("tap " + Arc + "List/Scroll/Viewport/Content/file_ghoulian_1");
         Assert.Contains("<file_ghoulian_2>", Show(Arc + "ArchiveImageDetail(Clone)/Image"));
@@ -215,6 +232,13 @@ public class MenuTests : GameTest
         Run("tap UICanvas/Header/Hint", "tap " + Hint + "List/Movie", "wait 0.1");
         Assert.Contains(GoogleAnalyticsV4.Hits, h => h.Contains("MovieAds/PlayAds/Hint"));
         Assert.Equal("2", Text("UICanvas/Header/Magatama/Count"));
+
+        // A new start counts from the last ad, not from the start.
+        GameData.Instance.ADsTime = DateTime.Now.AddSeconds(-800);
+        Continue("SCENE_WAREHOUSE");
+        Assert.False(Active("UICanvas/Header/Movie"));
+        Run("wait 100");
+        Assert.True(Active("UICanvas/Header/Movie"));
     }
 
     [Fact]
