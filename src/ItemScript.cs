@@ -42,7 +42,7 @@ public class ItemScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		CreateItemIcon();
-		if (string.Empty != GameData.Instance.SetItem) {
+		if (string.Empty != GameData.Instance.SetItem && null != ItemListWindowObj.transform.FindChild(GameData.Instance.SetItem)) {
 			ItemListWindowObj.transform.FindChild(GameData.Instance.SetItem).GetComponent<ItemIconScript>().OnItemIcon();
 		}
 		
@@ -186,14 +186,14 @@ public class ItemScript : MonoBehaviour {
 			MatchBackBtn.SetActive(false);
 			ItemActionBtn.transform.FindChild("Match").GetComponent<Button>().interactable = true;
 			
-			if (string.Empty != selectItem) {
+			if (string.Empty != selectItem && null != ItemListWindowObj.transform.FindChild(selectItem)) {
 				ItemListWindowObj.transform.FindChild(selectItem).GetComponent<Image>().color = new Color(1,1,1,1);
 			}
 
 			isUseMode = true;
 			selectItem = matchItem;
 			
-			if (string.Empty != selectItem) {
+			if (string.Empty != selectItem && null != ItemListWindowObj.transform.FindChild(selectItem)) {
 				ItemListWindowObj.transform.FindChild(selectItem).GetComponent<Image>().color = new Color(0.5f,0.5f,0.5f,1);
 			}
 			matchItem = string.Empty;
@@ -248,7 +248,9 @@ public class ItemScript : MonoBehaviour {
 					MatchDetailObj.SetActive(false);
 					
 					isUseMode = true;
-					ItemListWindowObj.transform.FindChild(matchedItem).GetComponent<Image>().color = new Color(0.5f,0.5f,0.5f,1);
+					if (null != ItemListWindowObj.transform.FindChild(matchedItem)) {
+						ItemListWindowObj.transform.FindChild(matchedItem).GetComponent<Image>().color = new Color(0.5f,0.5f,0.5f,1);
+					}
 					SelectItem(matchedItem);
 					UseBtn.SetActive(true);
 					MatchBackBtn.SetActive(false);

@@ -43,6 +43,7 @@ public class TimerManager : MonoBehaviour {
         System.TimeSpan span = System.DateTime.Now - GameData.Instance.ADsTime;
         resetTime = (float)span.TotalSeconds;
         second = resetTime;
+        start_time = Time.time - resetTime;
         if (RECOVERY_TIME < second)
         {
             GameData.Instance.IsDisplayAds = true;
