@@ -58,7 +58,9 @@ public class Client : MonoBehaviour {
         Observable
             .Timer( TimeSpan.FromSeconds( 1))
             .Subscribe(_ => {
-                RetryHandShake();
+                if ( state == ServerState.Error) {
+                    RetryHandShake();
+                }
             });
         state = ServerState.Start;
         Dictionary<string, string> data = new Dictionary<string, string>();
