@@ -34,12 +34,13 @@ public class TouchObjectScript : MonoBehaviour
 
     /// <summary>
     /// Each enable re-checks the touch state: the scene rule runs first, and the flag rules apply
-    /// only when the scene allows touch.
+    /// only when the scene allows touch. The tap handler is taken off first, so it stays added once.
     /// </summary>
     private void OnEnable()
     {
         if (null != this.GetComponent<TouchScript.Gestures.TapGesture>())
         {
+            this.GetComponent<TouchScript.Gestures.TapGesture>().Tapped -= TouchEvent;
             this.GetComponent<TouchScript.Gestures.TapGesture>().Tapped += TouchEvent;
         }
 

@@ -74,6 +74,9 @@ public class PlayTests : GameTest
         Run(T("TEXT_PICTURE_WAREHOUSE"));
         Assert.True(G.PictureTouchCount == 1 && E("Msg") && G.CanTouchFlg);
 
+        GameObject magatama = GameObject.Find("PanoramaView/TouchWarehouse/MAGATAMA_WAREHOUSE");
+        magatama.SetActive(false);
+        magatama.SetActive(true);
         Run(T("MAGATAMA_WAREHOUSE"), T("MAGATAMA_WAREHOUSE"));
         Assert.True(G.GetAllMagatama() == 1 && Flag("MAGATAMA_WAREHOUSE") && Has("GET_MAGATAMA(Clone)"));
         Run("wait 1.1");
