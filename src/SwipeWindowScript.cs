@@ -43,7 +43,7 @@ public class SwipeWindowScript : MonoBehaviour
     void OnDraggingStart(DragInfo dragInfo){
         Ray ray = camera.ScreenPointToRay(dragInfo.pos);
         RaycastHit hit;
-        if (Physics.Raycast(ray, out hit, Mathf.Infinity)){
+        if (Physics.Raycast(ray, out hit, Mathf.Infinity) && hit.transform == transform){
             SoundManager.Instance.PlaySE(define.SoundSqueaking, 1f);
             beingDragged = true;
             screenPoint = Camera.main.WorldToScreenPoint(transform.position);
@@ -103,7 +103,7 @@ public class SwipeWindowScript : MonoBehaviour
     void OnMultiTap(Tap tap){
         Ray ray = Camera.main.ScreenPointToRay(tap.pos);
         RaycastHit hit;
-        if (Physics.Raycast(ray, out hit, Mathf.Infinity)){
+        if (Physics.Raycast(ray, out hit, Mathf.Infinity) && hit.transform == transform){
             GameObject.Find("Manager").GetComponent<EventManager>().SetEvent("TEXT_EXHIBITION_II_GLASS");
         }
     }

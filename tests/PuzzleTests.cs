@@ -251,7 +251,7 @@ public class PuzzleTests : GameTest
         Continue("SCENE_EXHIBITION_II");
         Run("tap PanoramaView/TouchExhibitionII/EVENT_EXHIBITION_II_GLASS_CASE", "wait 1", "tap-at 540 960");
         Assert.Contains("The glass slides a little.", Show("EventCanvas/Msg"));
-        Run("drag " + Glass + " 100 0");
+        Run("drag " + Glass + " 100 0", "drag PanoramaView/TouchExhibitionII/MAGATAMA_EXHIBITION_II -600 0");
         Assert.Equal(0, At(Glass).x);
         Run("drag " + Glass + " -300 0");
         Assert.InRange(At(Glass).x, -301, -299);
