@@ -259,6 +259,11 @@ public class AnalyticsManager : MonoBehaviour
 	/// <param name="review">Review.</param>
 	public void SendReview(string review)
 	{
+		if (null == analytics) 
+		{
+			return;
+		}
+
 		analytics.LogEvent(new EventHitBuilder()
 			.SetEventCategory("Review")
 			.SetEventAction("Valuation")

@@ -86,7 +86,7 @@ public class EventManager : MonoBehaviour {
 			sceneName = GameData.Instance.SceneString;
 		}
 		Dictionary<string ,SceneData.Param> sceneDic = GameData.Instance.GetSceneDic();
-		if(string.Empty == sceneDic[ GameData.Instance.SceneString ].roomName){
+		if(string.Empty == sceneDic[ sceneName ].roomName){
 			return true;
 		}
 		if(sceneName.StartsWith("SCENE_OP")){

@@ -423,6 +423,7 @@ public class GameData : MonoBehaviour {
 	public void SetArchiveGet(string fileName){
 		if (archiveDataDic.ContainsKey (fileName)) {
 			savedata.hasArchiveDic[fileName] = true;
+			dataManager.SaveData ();
 			foreach(bool flg in savedata.hasArchiveDic.Values){
 				if(!flg){
 					return;

@@ -187,7 +187,7 @@ public class InSphareManager : MonoBehaviour
         Observable.Timer(System.TimeSpan.FromSeconds(10)).Subscribe(_ =>
         {
             SetMotion();
-        });
+        }).AddTo(this);
     }
 
     /// <summary>

@@ -25,6 +25,9 @@ public class IntersectionTrigger : MonoBehaviour
 	
 	void OnTriggerExit(Collider other)
 	{
-		snappingScript.SetIntersecting(false);
+		if(other.isTrigger)
+		{
+			snappingScript.SetIntersecting(false);
+		}
 	}
 }

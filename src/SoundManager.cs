@@ -197,14 +197,14 @@ public class SoundManager : MonoBehaviour {
     public void FadeOut(){
         // Cancels any running fade so two fades never decrement the shared counter together.
         StopAllCoroutines ();
+        // Reset so this fade always starts at full volume.
+        volume = 100;
         StartCoroutine (Fadeout());
 	}
 
 	IEnumerator Fadeout ()
 	{
-		// Drops one percent per frame. From 100 that takes 100 frames, about 1.7 s at 60 fps. The
-		// counter is not reset here, so after an earlier fade it starts at 0 and sets the volume
-		// to 0 at once.
+		// Drops one percent per frame. From 100 that takes 100 frames, about 1.7 s at 60 fps.
 		for (; volume > 0; volume--) {
 			roomAudioSource.volume = volume / 100f;
 			yield return null;

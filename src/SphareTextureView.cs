@@ -92,9 +92,10 @@ public class SphareTextureView : MonoBehaviour {
 			GetComponent<Renderer>().materials = tmpMaterials;
 				
 			isAlpha = true;
+			return true;
 		}
 
-		return true;
+		return false;
 	}
 
 
