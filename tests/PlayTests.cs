@@ -74,6 +74,7 @@ public class PlayTests : GameTest
         Run(T("TEXT_PICTURE_WAREHOUSE"));
         Assert.True(G.PictureTouchCount == 1 && E("Msg") && G.CanTouchFlg);
 
+        // Off and on again, the pickup still counts one tap once.
         GameObject magatama = GameObject.Find("PanoramaView/TouchWarehouse/MAGATAMA_WAREHOUSE");
         magatama.SetActive(false);
         magatama.SetActive(true);
