@@ -39,6 +39,16 @@ public abstract class GameTest : IDisposable
         return output.ToString();
     }
 
+    // What the game logs while the lines run (the ad, billing and server stand-ins report there).
+    protected string Logged(params string[] lines)
+    {
+        TextWriter stdout = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try { Run(lines); } finally { Console.SetOut(stdout); }
+        return log.ToString();
+    }
+
     // A new start of the game on the same save folder.
     protected void Restart()
     {

@@ -14,16 +14,6 @@ public class MenuTests : GameTest
 
     static string Text(string path) => GameObject.Find(path).GetComponent<Text>().text;
 
-    // What the game logs while the lines run (the ad and billing stand-ins report there).
-    string Logged(params string[] lines)
-    {
-        TextWriter stdout = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try { Run(lines); } finally { Console.SetOut(stdout); }
-        return log.ToString();
-    }
-
     void Give(params string[] items)
     {
         foreach (string item in items) GameData.Instance.SetItemFlg(item);

@@ -25,13 +25,6 @@ public class PlayTests : GameTest
     static bool E(string path) => Has("EventCanvas/" + path);
     static bool U(string path) => Has("UICanvas/" + path);
 
-    string Logged(params string[] lines)
-    {
-        var old = Console.Out; var text = new StringWriter();
-        Console.SetOut(text); Run(lines); Console.SetOut(old);
-        return text.ToString();
-    }
-
     [Fact]
     public void RoomSetUpOnArrival()
     {

@@ -26,10 +26,7 @@ public class ServerTests : GameTest
     public void AccountIsCreatedOnceAndANewServerStartStillKnowsItsMagatamaAndNoAds()
     {
         // The boot's handshake went out at construction; the one-second retry follows only a failed one.
-        var stdout = System.Console.Out; var log = new System.IO.StringWriter();
-        System.Console.SetOut(log);
-        try { Run("wait 1.5"); } finally { System.Console.SetOut(stdout); }
-        Assert.DoesNotContain("login/handshake", log.ToString());
+        Assert.DoesNotContain("login/handshake", Logged("wait 1.5"));
         Assert.Equal(ServerState.Success, Client.GetInstance().IsReady());
         string userId = PlayerPrefs.GetString("user_id");
         Assert.NotEqual("", userId);
