@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -81,13 +80,12 @@ public static class ApiServer
     {
         Environment.SetEnvironmentVariable("API_URL", "http://127.0.0.1:" + Port + "/");
         process = Process.Start(new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "ApiServer.dll") + " " + Port + " " + accounts) { RedirectStandardOutput = true });
-        process.OutputDataReceived += (sender, e) => { };
+        // Waits for the server's "listening" line: a connection made while HttpListener.Start runs can crash the server.
+        var listening = new ManualResetEventSlim();
+        process.OutputDataReceived += (sender, e) => { if (e.Data != null && e.Data.StartsWith("ApiServer listening")) listening.Set(); };
         process.BeginOutputReadLine();
         AppDomain.CurrentDomain.ProcessExit += (sender, e) => { Stop(); File.Delete(accounts); };
-        for (int i = 0; i < 300; i++)
-        {
-            try { new TcpClient("127.0.0.1", Port).Dispose(); return; } catch (SocketException) { Thread.Sleep(100); }
-        }
+        listening.Wait(TimeSpan.FromSeconds(30));
     }
 
     public static void Stop()
