@@ -12,8 +12,6 @@ public class EndingScript : MonoBehaviour {
 
 	Dictionary<string, string> hintDic = new Dictionary<string, string>();
 	int achievementPoint = 0;
-	static Dictionary<string, int> cx;
-	static Dictionary<string, int> cy;
 
 	void Start () {
 		UnLockAchievement();

@@ -28,7 +28,6 @@ public class EventManager : MonoBehaviour {
 	private bool				isPlusRotate = true;
 	public int	stopSec;
 	public int	randomSec;
-	private static Dictionary<string ,int> bo;
 
 
 	private void Start(){
