@@ -27,7 +27,7 @@ public class ArchiveDetailScript : MonoBehaviour {
 		if(true == text.Contains(",")){
 
 			PageBtnObj.SetActive(true);
-			textArray = text.ToString().Split(new string[] { ",\n" }, System.StringSplitOptions.None);
+			textArray = text.Split(new string[] { ",\n" }, System.StringSplitOptions.None);
 			maxPage = textArray.Length;
 			// The page index is zero-based, so it is shown plus one: page 0 of 3 displays "1/3".
 			PageBtnObj.GetComponentInChildren<Text>().text = (page + 1).ToString() + "/" + maxPage.ToString();

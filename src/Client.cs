@@ -399,11 +399,11 @@ public class Client : MonoBehaviour {
     private static void AppendLength( ref List<byte> arrBinaryData, int nLen) {
         if ( nLen <= 0xff) {
             arrBinaryData.Insert( 0, Convert.ToByte( nLen));
-            arrBinaryData.Insert( 0, (byte)0x81);
+            arrBinaryData.Insert( 0, 0x81);
         } else {
             arrBinaryData.Insert( 0, Convert.ToByte( nLen % 0x0100));
             arrBinaryData.Insert( 0, Convert.ToByte( nLen / 0x0100));
-            arrBinaryData.Insert( 0, (byte)0x82);
+            arrBinaryData.Insert( 0, 0x82);
         }
     }
 

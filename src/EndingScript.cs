@@ -105,7 +105,7 @@ public class EndingScript : MonoBehaviour {
 			string[] keyArray = new string[hintDic.Keys.Count];
 			hintDic.Keys.CopyTo(keyArray, 0);
 			int nRandom = UnityEngine.Random.Range(0, keyArray.Length);
-			transform.FindChild("HintTitle").GetComponent<Text>().text = "達成への道 その" + keyArray[nRandom].ToString();
+			transform.FindChild("HintTitle").GetComponent<Text>().text = "達成への道 その" + keyArray[nRandom];
 			transform.FindChild("Hint").GetComponent<Text>().text = hintDic[keyArray[nRandom]];
 		}else{
 			transform.FindChild("HintTitle").GetComponent<Text>().text = string.Empty;

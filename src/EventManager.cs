@@ -530,7 +530,7 @@ public class EventManager : MonoBehaviour {
     public void EndEvent(string allPram, string eventName=""){
 		MsgObj.SetActive(false);
 		ItemObj.SetActive(false);
-		string[] prms = allPram.ToString().Split(new char[] {','});
+		string[] prms = allPram.Split(new char[] {','});
 		List<string> list = new List<string>();
 		list.AddRange(prms);
 		// 第2パラメータのなんちゃらのチェック系
@@ -652,7 +652,7 @@ public class EventManager : MonoBehaviour {
 			AdvanceEvent();
 			return;
 		}
-		string[] prefabs = changePrefabs.ToString().Split(new char[] {','});
+		string[] prefabs = changePrefabs.Split(new char[] {','});
 		List<string> list = new List<string>();
 		list.AddRange(prefabs);
 		foreach(string prefab in list){
@@ -1147,7 +1147,7 @@ public class EventManager : MonoBehaviour {
 			AdvanceEvent();
 			return;
 		}
-		string[] prefabs = allPrefab.ToString().Split(new char[] {','});
+		string[] prefabs = allPrefab.Split(new char[] {','});
 		List<string> list = new List<string>();
 		list.AddRange(prefabs);
 		foreach(string prefab in list){

@@ -206,7 +206,7 @@ public class ItemScript : MonoBehaviour {
 			MoveMatchDisplay();
 		} else {
 			string keyStr = GameData.Instance.GetMatchItemKey(matchItem);
-			string[] keyArray = keyStr.ToString().Split (',');
+			string[] keyArray = keyStr.Split (',');
 			
 			List<string> keyList = new List<string>();
 			keyList.AddRange(keyArray);

@@ -101,7 +101,7 @@ public class SphareTextureView : MonoBehaviour {
 
 	//小数第n位で四捨五入する
 	private float FloatFormat( float number, int n ) {
-		double pow = System.Math.Pow( 10.0, (double)n );
+		double pow = System.Math.Pow( 10.0, n );
 		return (float)( System.Math.Round( number * pow ) / pow );
 	}
 
