@@ -48,8 +48,6 @@ public class HintTitleScript : MonoBehaviour
 	public void SetHintInfo()
 	{
 		// 開封済みか？
-		Sprite[] sprites = Resources.LoadAll<Sprite>("img/ui");
-
 		if(GameData.Instance.IsHintRelease(no)){
 			MagatamaCountObj.GetComponent<Text>().text = "済";
 			SetAtlasSprite.SetSprite(BackObj, "UI/UIAtlas", "hint_cleared", false);

@@ -5,8 +5,6 @@ using UnityEngine.UI;
 public class OneFrameScript : PictureFrameScript {
 	// Use this for initialization
 	void Start () {
-		Dictionary<string, string> pictureDic = GameData.Instance.GetPictureDic();
-		
 		SetPictureSprite("1");
 	}
 	

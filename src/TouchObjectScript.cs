@@ -86,7 +86,7 @@ public class TouchObjectScript : MonoBehaviour
         {
             ChangeTouchEvent(false);
             var preObject = Instantiate(Resources.Load<GameObject>("Prefabs/Common/GET_MAGATAMA"), Vector3.zero, Quaternion.identity) as GameObject;
-            preObject.transform.position = new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z);
+            preObject.transform.position = this.transform.position;
             GameData.Instance.SetEventFlg(this.transform.name);
 
             // 勾玉取得SE
