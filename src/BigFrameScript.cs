@@ -48,8 +48,8 @@ public class BigFrameScript : PictureFrameScript {
 				obj.GetComponent<SetPicturePopupScript>().RemovePicture(selectNo);
 
 			}else{
-				GameObject EventManager = GameObject.Find ("Manager");
-				EventManager.GetComponent<EventManager> ().SetEvent ("TEXT_EXHIBITION_II_BIG_FRAME");
+				GameObject manager = GameObject.Find ("Manager");
+				manager.GetComponent<EventManager> ().SetEvent ("TEXT_EXHIBITION_II_BIG_FRAME");
 			}
 		}
 	}
@@ -70,8 +70,8 @@ public class BigFrameScript : PictureFrameScript {
 			GameData.Instance.SetPictureDic(selectNo, GameData.Instance.SetItem);
 			SoundManager.Instance.PlaySE(define.SoundPuzzleClear, 1f);
 			SetPictureSprite(selectNo);
-			GameObject EventManager = GameObject.Find ("Manager");
-			EventManager.GetComponent<EventManager>().DeleteItem (GameData.Instance.SetItem, false);
+			GameObject manager = GameObject.Find ("Manager");
+			manager.GetComponent<EventManager>().DeleteItem (GameData.Instance.SetItem, false);
 		}
 	}
 

@@ -13,9 +13,9 @@ public class CorrectValueScript : MonoBehaviour {
 	private bool		isClear = false;				// クリア状態
 
 	void Start () {
-		GameObject EventManager = GameObject.Find ("Manager");
+		GameObject manager = GameObject.Find ("Manager");
 		// The main camera is off while the puzzle is shown and comes back on when it is cleared.
-		EventManager.GetComponent<EventManager>().SetMainCamera (false);
+		manager.GetComponent<EventManager>().SetMainCamera (false);
 	}
 
 	//***************************
@@ -45,14 +45,14 @@ public class CorrectValueScript : MonoBehaviour {
 			Debug.Log ("*******  END  *******");
 			SoundManager.Instance.PlaySE(define.SoundPuzzleClear, 0.5f);
 
-			GameObject EventManager = GameObject.Find ("Manager");
+			GameObject manager = GameObject.Find ("Manager");
 			
-			EventManager.GetComponent<EventManager> ().SetMainCamera (true);
+			manager.GetComponent<EventManager> ().SetMainCamera (true);
 
 			// Achievement 解錠
-			EventManager.GetComponent<EventManager> ().UnLockAchievement("6", string.Empty);
-			if (EventManager.GetComponent<EventManager> ().SetEvent ("EVENT_CLEAR_BLOCK_PUZZLE")) {
-				EventManager.GetComponent<EventManager> ().StartEvent ();
+			manager.GetComponent<EventManager> ().UnLockAchievement("6", string.Empty);
+			if (manager.GetComponent<EventManager> ().SetEvent ("EVENT_CLEAR_BLOCK_PUZZLE")) {
+				manager.GetComponent<EventManager> ().StartEvent ();
 			}
 		}
 	}

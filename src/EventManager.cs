@@ -1667,11 +1667,11 @@ public class EventManager : MonoBehaviour {
 		// The flag is set before the prefab is created.
 		GameData.Instance.SetEventFlg("FLG_COMMON_FALL_DOLL");
 		MsgObj.SetActive(false);
-		GameObject door;
-		door = Instantiate(Resources.Load<GameObject>("Prefabs/Common/PREFAB_FALL_DOLL")
+		GameObject doll;
+		doll = Instantiate(Resources.Load<GameObject>("Prefabs/Common/PREFAB_FALL_DOLL")
 			,Vector3.zero ,Quaternion.identity) as GameObject;
-		door.transform.SetParent(GameObject.Find("UICanvas").transform ,false);
-		door.name = "PREFAB_FALL_DOLL";
+		doll.transform.SetParent(GameObject.Find("UICanvas").transform ,false);
+		doll.name = "PREFAB_FALL_DOLL";
 	}
 
 	/// <summary>

@@ -118,8 +118,8 @@ public class GameData : MonoBehaviour {
 	//	それぞれのデータをセット、ファイルが追加された時に更新の処理を追加する
 	public void SetInitData(){
 		//	シーンデータをセット
-		SceneData SceneData = Resources.Load<SceneData>("Xml/Data/SceneData");	
-		foreach(SceneData.Param param in SceneData.list){
+		SceneData sceneData = Resources.Load<SceneData>("Xml/Data/SceneData");	
+		foreach(SceneData.Param param in sceneData.list){
 			if (!sceneDataDic.ContainsKey (param.key)) {
 				sceneDataDic.Add (param.key,param);	
 			}
@@ -356,7 +356,7 @@ public class GameData : MonoBehaviour {
 		SceneString = "SCENE_OP";
 		InitFlgData ();
 		InitItemData ();
-		InitAchievementData ();
+		InitArchiveData ();
 
 
 
@@ -408,7 +408,7 @@ public class GameData : MonoBehaviour {
 		}
 	}
 
-	public void InitAchievementData(){
+	public void InitArchiveData(){
 		List<string> keys = new List<string>(savedata.hasArchiveDic.Keys);
 
 		foreach(string key in keys) {

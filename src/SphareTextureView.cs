@@ -48,9 +48,9 @@ public class SphareTextureView : MonoBehaviour {
 			return;
 		}
 		for( int i = sceneNo; 0 < i; i-- ) {
-			string altasName = "Background/" + GameData.Instance.GetNowPlaceKey() + "/" + i.ToString() + "/" + prefabNo + "_" + i.ToString();
-			if( null != Resources.Load( altasName ) ) {
-				GetComponent<Renderer>().material.mainTexture = Resources.Load( altasName ) as Texture;
+			string texturePath = "Background/" + GameData.Instance.GetNowPlaceKey() + "/" + i.ToString() + "/" + prefabNo + "_" + i.ToString();
+			if( null != Resources.Load( texturePath ) ) {
+				GetComponent<Renderer>().material.mainTexture = Resources.Load( texturePath ) as Texture;
 				return;
 			}
 		}
@@ -59,9 +59,9 @@ public class SphareTextureView : MonoBehaviour {
 	//---------------------------------------------------------
 	/// <summary>シーンテクスチャを変更する(指定番号で)</summary>
 	public void ChangeSceneTextureImmediate( int sceneNo) {
-		string altasName = "Background/" + GameData.Instance.GetNowPlaceKey() + "/" + sceneNo.ToString() + "/" + prefabNo + "_" + sceneNo.ToString();
-		if( null != Resources.Load( altasName ) ) {
-			GetComponent<Renderer>().material.mainTexture = Resources.Load( altasName ) as Texture;
+		string texturePath = "Background/" + GameData.Instance.GetNowPlaceKey() + "/" + sceneNo.ToString() + "/" + prefabNo + "_" + sceneNo.ToString();
+		if( null != Resources.Load( texturePath ) ) {
+			GetComponent<Renderer>().material.mainTexture = Resources.Load( texturePath ) as Texture;
 			return;
 		}
 	}
@@ -70,8 +70,8 @@ public class SphareTextureView : MonoBehaviour {
 	/// <summary>シーンテクスチャを変更する(指定番号で)</summary>
 	public bool ChangeSceneTextureFade( int sceneNo ) {
 		Debug.Log( "ChangeSceneTextureFade" );
-		string altasName = "Background/" + GameData.Instance.GetNowPlaceKey() + "/" + sceneNo.ToString() + "/" + prefabNo + "_" + sceneNo.ToString();
-		if( null != Resources.Load( altasName ) ) {
+		string texturePath = "Background/" + GameData.Instance.GetNowPlaceKey() + "/" + sceneNo.ToString() + "/" + prefabNo + "_" + sceneNo.ToString();
+		if( null != Resources.Load( texturePath ) ) {
 			Material[] materials = GetComponent<Renderer>().materials;
 
 			//同じ画像名の場合は見つかっていないということ
@@ -88,7 +88,7 @@ public class SphareTextureView : MonoBehaviour {
 			//上の層はPNGになる
 			tmpMaterials[ 0 ] = new Material(materialShader);
 			tmpMaterials[ 0 ].color = tmp.color;
-			tmpMaterials[ 0 ].mainTexture = Resources.Load( altasName ) as Texture;
+			tmpMaterials[ 0 ].mainTexture = Resources.Load( texturePath ) as Texture;
 			GetComponent<Renderer>().materials = tmpMaterials;
 				
 			isAlpha = true;
