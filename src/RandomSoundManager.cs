@@ -61,7 +61,7 @@ public class RandomSoundManager : MonoBehaviour {
             }
             else
             {
-                SoundManager.Instance.PlayRandomSE("303", 0.3f);
+                SoundManager.Instance.PlayRandomSE(define.SoundChild, 0.3f);
             }
         }
         else if (GameData.Instance.GetNowPlaceKey().Equals("Playroom"))
@@ -69,7 +69,7 @@ public class RandomSoundManager : MonoBehaviour {
             int rand = Random.Range(0, 2);
             if (rand == 0)
             {
-                SoundManager.Instance.PlayRandomSE("303", 0.8f);
+                SoundManager.Instance.PlayRandomSE(define.SoundChild, 0.8f);
             }
             else
             {
@@ -86,7 +86,7 @@ public class RandomSoundManager : MonoBehaviour {
             }
             else
             {
-                SoundManager.Instance.PlayRandomSE("319", 0.8f);
+                SoundManager.Instance.PlayRandomSE(define.SoundPut, 0.8f);
             }
 
         }
