@@ -7,8 +7,9 @@ public class ReviewMailScript : MonoBehaviour {
 		SoundManager.Instance.PlaySE( define.SoundOpenMenu, 1.0f );
 
 		string userAgent = "Other";
-		
+		#if UNITY_ANDROID && !UNITY_EDITOR
 		userAgent = "Android";
+		#endif
 		
 		string body = "\n\n\n\n\n\n\n\n\n\n\n\n※下記はユーザー様の情報を確認する為に利用しております。\n絶対に変更しないで下さい。\n----\nID:" + PlayerPrefs.GetString( "user_id" ) + "\nUA:" + userAgent + "\n----";
 		
