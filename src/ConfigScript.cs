@@ -133,10 +133,10 @@ public class ConfigScript : MonoBehaviour
         if (isYes)
         {
             SoundManager.Instance.PlaySE(define.SoundOpenMenu);
-            GameObject lightPrefab = Resources.Load<GameObject>("Prefabs/Common/PREFAB_FADE_OUT");
-            var lightObj = Instantiate(lightPrefab, Vector3.zero, Quaternion.identity) as GameObject;
-            lightObj.name = "FADE_OUT";
-            lightObj.transform.SetParent(GameObject.Find("UICanvas").transform, false);
+            GameObject fadePrefab = Resources.Load<GameObject>("Prefabs/Common/PREFAB_FADE_OUT");
+            var fadeObj = Instantiate(fadePrefab, Vector3.zero, Quaternion.identity) as GameObject;
+            fadeObj.name = "FADE_OUT";
+            fadeObj.transform.SetParent(GameObject.Find("UICanvas").transform, false);
             // The scene change waits one second so the fade-out added above is shown first.
             Observable.Timer(TimeSpan.FromSeconds(1.0f)).Subscribe(_ =>
             {
